@@ -14,6 +14,7 @@ public class GUiManager : MonoBehaviour
     public GameObject age1PopUp,age2PopUp,age3PopUp;
     public GameObject envanterPanel, putItemBtn;
     public Image healthBar;
+    public GameObject videoBtn;
 
     void Start()
     {
@@ -62,7 +63,7 @@ public class GUiManager : MonoBehaviour
         InGameMenuPanel.SetActive(false);
     }
 
-    public void SetVideoButton(bool open){    }
+    public void SetVideoButton(bool open){ videoBtn.SetActive(open); }
 
     /// <summary>
     /// Resources are shown truncated, not rounded: 12.9 wood displays as "12".
