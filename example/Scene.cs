@@ -53,8 +53,8 @@ public class Scene
         GameObject aiPrefab = Prefab("player", prefabs, typeof(SpriteRenderer), typeof(Rigidbody2D));
         aiPrefab.layer = 8;
         aiPrefab.GetComponent<SpriteRenderer>().sprite = Blank("player");
-        aiPrefab.GetComponent<Rigidbody2D>().mass = 100;
-        aiPrefab.GetComponent<Rigidbody2D>().drag = 20;
+        aiPrefab.GetComponent<Rigidbody2D>().mass = 1;
+        aiPrefab.GetComponent<Rigidbody2D>().drag = 2030;
         Child("holder", aiPrefab, 1.2f);
         List<GameObject> guns = new List<GameObject>();
         for (int i = 1; i <= 3; i++)

@@ -8,7 +8,8 @@ namespace Heyzap
     {
         public const int FLAG_NO_OPTIONS = 0;
 
-        public static void Start(string publisherId, int flags) { }
+        /// <summary>Starts the SDK with no ad fetched yet.</summary>
+        public static void Start(string publisherId, int flags) { HZIncentivizedAd.Reset(); }
 
         public static void ShowMediationTestSuite()
         {
@@ -32,6 +33,8 @@ namespace Heyzap
         }
 
         public static bool IsAvailable() { return available; }
+
+        internal static void Reset() { available = false; }
 
         public static void Show()
         {
