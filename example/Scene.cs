@@ -182,7 +182,7 @@ public class Scene
         {
             Template(FarmItemTypes.armor, 0, 0),
             Template(FarmItemTypes.mine, 0, 0, FarmItemTypes.windmill, 2, 0, FarmItemTypes.windmill, 0, 2, FarmItemTypes.armor, -1, 0,
-                FarmItemTypes.armor, -1, 0, FarmItemTypes.spikes, 0, -2, FarmItemTypes.spikes, 2, 0),
+                FarmItemTypes.armor, -1, 0, FarmItemTypes.spikes, 0, -3, FarmItemTypes.spikes, 2, 0),
             Template(FarmItemTypes.windmill2, 0, 0, FarmItemTypes.spikes2, 1, 1, FarmItemTypes.armor2, 1, -1, FarmItemTypes.mine, -2, -2,
                 FarmItemTypes.armor, 0, -1, FarmItemTypes.windmill, 2, 0),
         };
