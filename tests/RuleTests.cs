@@ -9,8 +9,9 @@ public class RuleTests
     [Fact]
     public void AgeSystemReadsShippedLimitsAsIncrements()
     {
-        new Play();
-        AgeSystem ages = AgeSystem.instance;
+        AgeSystem ages = new GameObject("ages", typeof(AgeSystem)).GetComponent<AgeSystem>();
+        ages.ageLimits = new List<int>();
+        FrameLoop.Run(1);
         Assert.Equal(new List<int> { 100, 200, 400, 800, 100000000 }, ages.ageLimits);
         Assert.Equal(0, ages.GetAge(100));
         Assert.Equal(1, ages.GetAge(100.5f));
@@ -19,6 +20,7 @@ public class RuleTests
         Assert.Equal(300, ages.GetNeededPoint(2));
         Assert.Equal(0, ages.GetNeededPoint(0));
         Assert.Equal(0.5f, ages.GetAgeProgres(200));
+        Object.Destroy(ages.gameObject);
     }
 
     [Fact]
