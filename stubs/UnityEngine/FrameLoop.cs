@@ -63,10 +63,11 @@ namespace UnityEngine
             }
         }
 
-        internal static void Register(MonoBehaviour behaviour, bool awake)
+        /// <summary>Adds a new script to the loop and sends it Awake.</summary>
+        internal static void Register(MonoBehaviour behaviour)
         {
             scripts.Add(new Script { behaviour = behaviour });
-            if (awake) Send(behaviour, "Awake");
+            Send(behaviour, "Awake");
         }
 
         internal static void Unregister(MonoBehaviour behaviour)

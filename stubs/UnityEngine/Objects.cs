@@ -79,7 +79,8 @@ namespace UnityEngine
             all.Add(this);
         }
 
-        GameObject(bool unregistered) { }
+        /// <summary>A copy's shell: Instantiate fills in its components.</summary>
+        GameObject(bool copy) { }
 
         public Transform transform { get { return (Transform)components[0]; } }
         public bool activeSelf { get { return active; } }
@@ -113,7 +114,7 @@ namespace UnityEngine
             c.gameObject = this;
             components.Add(c);
             MonoBehaviour mb = c as MonoBehaviour;
-            if (mb != null) FrameLoop.Register(mb, true);
+            if (mb != null) FrameLoop.Register(mb);
             return c;
         }
 
@@ -144,7 +145,7 @@ namespace UnityEngine
             }
             foreach (Component c in copy.components)
             {
-                if (c is MonoBehaviour) FrameLoop.Register((MonoBehaviour)c, true);
+                if (c is MonoBehaviour) FrameLoop.Register((MonoBehaviour)c);
             }
             return copy;
         }
