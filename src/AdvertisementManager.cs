@@ -45,6 +45,7 @@ public class AdvertisementManager : MonoBehaviour
             }
             catch (Exception)
             {
+                isShown = true;
                 yield break;
             }
             // A missing or "false" publish flag ends the request and marks the ad as handled so

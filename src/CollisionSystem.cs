@@ -133,12 +133,11 @@ public class CollisionSystem : MonoBehaviour
                 continue;
             }
 
-            if (!player.canHit || player.canHitTime > 0)
+            if (!player.canHit || player.canHitTime > 0 || player.gun == null)
             {
                 continue;
             }
 
-            // Unlike the other checks, gun is not null-checked here.
             Gun gun = player.gun;
 
             for (int j = 0; j < allPlayers.Count; j++)

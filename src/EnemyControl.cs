@@ -115,7 +115,7 @@ public class EnemyControl : Player
                             { inputVectorForMove = Vector3.zero; }
                             StartFireJoystick();
                         }
-                        else if (canHit)
+                        else if (canHit && CollisionSystem.instance.CellIsEmpty(detectGamePoint))
                         {
                             EndFireJoystick();
                         }
@@ -528,12 +528,11 @@ public class EnemyControl : Player
     /// <summary>
     /// lookPoint is treated as a direction. The quadrant branches replace the Atan2 result with an
     /// angle measured from +y, e.g. (1,1) gives 360 - 45 = 315. Points on an axis keep the Atan2
-    /// value.
+    /// value, which is also measured from +y, e.g. (1,0) gives -90.
     /// </summary>
     private void Look(Vector2 lookPoint)
     {
-        Vector2 diff = new Vector2(lookPoint.x - Position.x, lookPoint.y - Position.y);
-        TargetForward = (Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg);
+        TargetForward = (Mathf.Atan2(lookPoint.y, lookPoint.x) * Mathf.Rad2Deg - 90);
 
         if (lookPoint.x > 0 && lookPoint.y > 0)
         {

@@ -428,9 +428,7 @@ public class GameManager : MonoBehaviour
     public void SpawnGun(GunTypes type, Player player)
     {
 
-        // This placeholder GameObject is left in the scene when a prefab replaces it, and it is
-        // kept unchanged for any type not listed below.
-        GameObject go = new GameObject();
+        GameObject go = null;
         Gun gun = new Gun();
         switch (type)
         {
@@ -441,16 +439,21 @@ public class GameManager : MonoBehaviour
                     gun.speed = 2;
                     gun.damage = 1;
                     // The minimum time between hits is the inverse of the speed: a speed of 2
-                    // gives 0.5 s. The other gun types leave speed at 0, so the animator would be
-                    // frozen.
+                    // gives 0.5 s.
                     player.minHitTime = 1 / gun.speed;
                 }
                 break;
             case GunTypes.secondSmall:
                 go = Instantiate(gunPrefabs[1], new Vector2(-1000, 0), Quaternion.identity);
+                gun.speed = 4;
+                gun.damage = 1.5f;
+                player.minHitTime = 1 / gun.speed;
                 break;
             case GunTypes.secondLarge:
                 go = Instantiate(gunPrefabs[2], new Vector2(-1000, 0), Quaternion.identity);
+                gun.speed = 3;
+                gun.damage = 2;
+                player.minHitTime = 1 / gun.speed;
                 break;
         }
         gun.type = type;

@@ -474,8 +474,12 @@ public class Player
 	public void DestroyFarmItems(){
 		for (int i = 0; i < myFirmItems.Count; i++) {
 			GameObject.Destroy (myFirmItems[i].transform.gameObject);
+			// Frees the grid cell like DestroyMyDeadFarmItems. An item put while the build marker
+			// was still parked off the map holds no cell.
+			if (myFirmItems[i].position.x > 0) {
+				CollisionSystem.instance.MakeCellEmpty (myFirmItems[i].position);
+			}
 		}
-		// Clears the list but does not free grid cells, unlike DestroyMyDeadFarmItems.
 		myFirmItems.Clear ();
 	}
 

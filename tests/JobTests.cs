@@ -208,8 +208,15 @@ public class JobTests
         p.Do("wait 10");
         raider.headTransform.position = raider.Position = armor.position + new Vector2(3, 0);
         Player chaser = p.Bot(EnemytBehaviour.attackToPlayer);
-        chaser.headTransform.position = chaser.Position = p.me.Position + new Vector2(-5, 0);
-        p.Do("wait 10");
+        // Held level with the player for 5 s, the chaser decides along the x axis and faces
+        // right (270) or, when it backs off, left (90).
+        for (int i = 0; i < 250; i++)
+        {
+            chaser.headTransform.position = chaser.Position = p.me.Position + new Vector2(-5, 0);
+            p.Do("wait 0.02");
+        }
+        Assert.Equal(90, (chaser.TargetForward + 360) % 180, 3);
+        p.Do("wait 9");
         Assert.True(p.me.health < 100);
         Assert.True(armor.health < 15);
         Assert.True(builder.totalItemCount > 0);

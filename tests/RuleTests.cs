@@ -184,6 +184,7 @@ public class RuleTests
         p.me.woodCount = 15;
         p.Do("click armor1Btn", "wait 0.1", "click putItemBtn");
         GameObject armor = p.me.myFirmItems[0].transform.gameObject;
+        Vector2 cell = p.me.myFirmItems[0].position;
         p.me.GetHitFromPlayer(5);
         Assert.Equal(0.5f, p.scene.gui.healthBar.fillAmount);
         Assert.NotEmpty(p.me.myFirmItems);
@@ -191,6 +192,7 @@ public class RuleTests
         p.Do("wait 0.1");
         Assert.Empty(p.me.myFirmItems);
         Assert.False(armor.activeInHierarchy);
+        Assert.True(CollisionSystem.instance.CellIsEmpty(cell));
         Assert.DoesNotContain(p.me, p.game.allPlayers);
         Assert.Equal("", p.me.nameTxt.text);
         Assert.Equal(GameState.GameOver, p.game.gameState);
