@@ -107,11 +107,7 @@ public class EnemyControl : Player
                         if (!CollisionSystem.instance.CellIsEmpty(detectGamePoint)
                             && canHit == false)
                         {
-                            if (enemyIsNearMe)
-                            {
-                                inputVectorForMove = inputVectorForMove;
-                            }
-                            else
+                            if (!enemyIsNearMe)
                             { inputVectorForMove = Vector3.zero; }
                             StartFireJoystick();
                         }
@@ -520,7 +516,7 @@ public class EnemyControl : Player
     }
     private void GoToTowardsThisDirection(Vector2 gotoPoint)
     {
-        gotoPoint = gotoPoint.normalized; ;
+        gotoPoint = gotoPoint.normalized;
         Look(gotoPoint);
         inputVectorForMove = gotoPoint.normalized;
 
@@ -662,11 +658,8 @@ public class EnemyControl : Player
         int TempBase = Random.Range(1, 6);
         for (int i = 0; i < farmItemTeplate.Count; i++)
         {
-            int randomsign = 1;
-            int randomsign2 = 1;
-
-            randomsign = Random.Range(0, 2) == 1 ? 1 : -1;
-            randomsign2 = Random.Range(0, 2) == 1 ? 1 : -1;
+            int randomsign = Random.Range(0, 2) == 1 ? 1 : -1;
+            int randomsign2 = Random.Range(0, 2) == 1 ? 1 : -1;
             detectGamePoint += new Vector2(farmItemTeplate[i].x * randomsign, farmItemTeplate[i].y * randomsign2);
             if (detectGamePoint.x < 1 || detectGamePoint.x > 98 || detectGamePoint.y < 1 || detectGamePoint.y > 98)
             {
@@ -859,10 +852,9 @@ public class EnemyControl : Player
         {
             Vector2 bestPos = posibleDirections[0];
             float distToPlayer = 10000000;
-            Vector2 targetPlayerPos = targetPos;
             for (int i = 0; i < posibleDirections.Count; i++)
             {
-                float d = (posibleDirections[i] - targetPlayerPos).magnitude;
+                float d = (posibleDirections[i] - targetPos).magnitude;
                 if (d < distToPlayer)
                 {
                     bestPos = posibleDirections[i];

@@ -471,9 +471,7 @@ public class GameManager : MonoBehaviour
     public GameObject SpawnFarmItem()
     {
         // Spawned far off-screen until the caller places it.
-        GameObject go = Instantiate(farmItemPrefab, new Vector2(-2344, 0), Quaternion.identity);
-
-        return go;
+        return Instantiate(farmItemPrefab, new Vector2(-2344, 0), Quaternion.identity);
     }
 }
 

@@ -375,13 +375,13 @@ public class Player
 			// Healing is capped at maxHealth; food2 heals 40 instead of 20.
 			health = Mathf.Clamp (health + 20, 0, maxHealth);
 			if (IsPlayer ()) {
-				GameManager.instance.guiManager.healthBar.fillAmount = (float)health / maxHealth;
+				GameManager.instance.guiManager.healthBar.fillAmount = health / maxHealth;
 			}
 			GameObject.Destroy (holdingItem.transform.gameObject);
 		} else if (holdingItem.type == FarmItemTypes.food2) {
 			health = Mathf.Clamp (health + 40, 0, maxHealth);
 			if (IsPlayer ()) {
-				GameManager.instance.guiManager.healthBar.fillAmount = (float)health / maxHealth;
+				GameManager.instance.guiManager.healthBar.fillAmount = health / maxHealth;
 			}
 			GameObject.Destroy (holdingItem.transform.gameObject);
 		} else if (holdingItem.type == FarmItemTypes.armor || holdingItem.type == FarmItemTypes.armor2) {
@@ -467,7 +467,7 @@ public class Player
 			isDead = true;
 		}
 		if (IsPlayer ()) {
-			GameManager.instance.guiManager.healthBar.fillAmount = (float)health / maxHealth;
+			GameManager.instance.guiManager.healthBar.fillAmount = health / maxHealth;
 		}
 	}
 
