@@ -105,10 +105,10 @@ public class GUiManager : MonoBehaviour
     {
         // Both tiers of a structure share one limit, so both labels show the same combined count,
         // for example 3 armor plus 2 armor2 gives "5/20".
-        armor2CountTxt.text =  armor1CountTxt.text = (GameManager.instance.myPlayer.GetFarmItemCountWithType(FarmItemTypes.armor) + GameManager.instance.myPlayer.GetFarmItemCountWithType(FarmItemTypes.armor2)).ToString() + "/20";
-        spike2CountTxt.text = spike1CountTxt.text = (GameManager.instance.myPlayer.GetFarmItemCountWithType(FarmItemTypes.spikes) + GameManager.instance.myPlayer.GetFarmItemCountWithType(FarmItemTypes.spikes2)).ToString() + "/10";
-        wind2CountTxt.text = wind1CountTxt.text = (GameManager.instance.myPlayer.GetFarmItemCountWithType(FarmItemTypes.windmill) + GameManager.instance.myPlayer.GetFarmItemCountWithType(FarmItemTypes.windmill2)).ToString() + "/5";
-        mineCountTxt.text = GameManager.instance.myPlayer.GetFarmItemCountWithType(FarmItemTypes.mine).ToString() + "/1";
+        armor2CountTxt.text =  armor1CountTxt.text = (GameManager.instance.myPlayer.GetFarmItemCountWithType(FarmItemTypes.armor) + GameManager.instance.myPlayer.GetFarmItemCountWithType(FarmItemTypes.armor2)).ToString() + "/" + GameManager.instance.myPlayer.maxArmorCount;
+        spike2CountTxt.text = spike1CountTxt.text = (GameManager.instance.myPlayer.GetFarmItemCountWithType(FarmItemTypes.spikes) + GameManager.instance.myPlayer.GetFarmItemCountWithType(FarmItemTypes.spikes2)).ToString() + "/" + GameManager.instance.myPlayer.maxSpikesCount;
+        wind2CountTxt.text = wind1CountTxt.text = (GameManager.instance.myPlayer.GetFarmItemCountWithType(FarmItemTypes.windmill) + GameManager.instance.myPlayer.GetFarmItemCountWithType(FarmItemTypes.windmill2)).ToString() + "/" + GameManager.instance.myPlayer.maxWindMillCount;
+        mineCountTxt.text = GameManager.instance.myPlayer.GetFarmItemCountWithType(FarmItemTypes.mine).ToString() + "/" + GameManager.instance.myPlayer.maxMineCount;
     }
 
 

@@ -373,13 +373,13 @@ public class Player
 		holdingItem.transform.parent = null;
 		if (holdingItem.type == FarmItemTypes.food) {
 			// Healing is capped at maxHealth; food2 heals 40 instead of 20.
-			health = Mathf.Clamp (health + 20, 0, maxHealth);
+			health = Mathf.Clamp (health + holdingItem.healthToGivePlayer, 0, maxHealth);
 			if (IsPlayer ()) {
 				GameManager.instance.guiManager.healthBar.fillAmount = health / maxHealth;
 			}
 			GameObject.Destroy (holdingItem.transform.gameObject);
 		} else if (holdingItem.type == FarmItemTypes.food2) {
-			health = Mathf.Clamp (health + 40, 0, maxHealth);
+			health = Mathf.Clamp (health + holdingItem.healthToGivePlayer, 0, maxHealth);
 			if (IsPlayer ()) {
 				GameManager.instance.guiManager.healthBar.fillAmount = health / maxHealth;
 			}
