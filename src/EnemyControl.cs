@@ -129,10 +129,10 @@ public class EnemyControl : Player
                         if (RealPlayerIsNear(7, Position) != Vector2.zero)
                         {
                             Vector2 enemyPos = RealPlayerIsNear(7, Position);
-                            int rnad = Random.Range(0, 100);
+                            int rand = Random.Range(0, 100);
                             // The chase threshold is itself random, so the bot chases in roughly
                             // 90 to 95 percent of decisions and backs off otherwise.
-                            if (rnad < Random.Range(90, 95))
+                            if (rand < Random.Range(90, 95))
                             {
                                 GoToTowardsThisDirection(enemyPos - Position);
                                 // While chasing, decisions are remade every 0.25 to 0.9 seconds so
@@ -273,8 +273,8 @@ public class EnemyControl : Player
                         else if (RealPlayerIsNear(4, Position) != Vector2.zero)
                         {
                             Vector2 enemyPos = RealPlayerIsNear(4, Position);
-                            int rnad = Random.Range(0, 100);
-                            if (rnad < Random.Range(80, 95))
+                            int rand = Random.Range(0, 100);
+                            if (rand < Random.Range(80, 95))
                             {
                                 GoToTowardsThisDirection((enemyPos - Position).normalized);
                                 randomMoveDecisionTime = Random.Range(0.25f, 0.9f);
@@ -332,8 +332,8 @@ public class EnemyControl : Player
                         else if (!iAmNearMyBase && RealPlayerIsNear(2, Position) != Vector2.zero)
                         {
                             Vector2 enemyPos = RealPlayerIsNear(2, Position);
-                            int rnad = Random.Range(0, 100);
-                            if (rnad < 85)
+                            int rand = Random.Range(0, 100);
+                            if (rand < 85)
                             {
                                 GoToTowardsThisDirection(enemyPos - Position);
                                 randomMoveDecisionTime = Random.Range(0.35f, 0.85f);
@@ -587,8 +587,8 @@ public class EnemyControl : Player
         startPosOfBase = detectGamePoint;
         // Random mirroring on each axis and an optional x/y swap give eight orientations of one
         // template.
-        int ii = Random.Range(0, 2) == 0 ? -1 : 1;
-        int jj = Random.Range(0, 2) == 0 ? -1 : 1;
+        int xSign = Random.Range(0, 2) == 0 ? -1 : 1;
+        int ySign = Random.Range(0, 2) == 0 ? -1 : 1;
         bool xyBool = Random.Range(0, 2) == 0 ? false : true;
         for (int i = 0; i < templat.Count; i++)
         {
@@ -596,8 +596,8 @@ public class EnemyControl : Player
 
             // FarmTemplateItem is a class, so these edits change the shared template in
             // GameManager, and later builders apply their flips on top.
-            item.relativePosToPrevious.x *= ii;
-            item.relativePosToPrevious.y *= jj;
+            item.relativePosToPrevious.x *= xSign;
+            item.relativePosToPrevious.y *= ySign;
             if (xyBool)
             {
                 float temp = item.relativePosToPrevious.x;
@@ -655,7 +655,7 @@ public class EnemyControl : Player
         Vector2 detectGamePoint = new Vector2(Mathf.RoundToInt(holder.position.x), Mathf.RoundToInt(holder.position.y));
 
         // Allows up to four windmill2 placements, each with a 20% chance per item.
-        int TempBase = Random.Range(1, 6);
+        int windmill2Budget = Random.Range(1, 6);
         for (int i = 0; i < farmItemTeplate.Count; i++)
         {
             int randomsign = Random.Range(0, 2) == 1 ? 1 : -1;
@@ -671,10 +671,10 @@ public class EnemyControl : Player
                 {
                     BuildFarmItem(FarmItemTypes.mine);
                 }
-                else if (TempBase > 1 && Random.Range(0, 100) < 20)
+                else if (windmill2Budget > 1 && Random.Range(0, 100) < 20)
                 {
                     BuildFarmItem(FarmItemTypes.windmill2);
-                    TempBase--;
+                    windmill2Budget--;
                 }
                 else
                 {

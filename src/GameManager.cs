@@ -27,7 +27,7 @@ public class GameManager : MonoBehaviour
     public LeaderboardManager leaderboard;
     public GUiManager guiManager;
 
-    #region itemBad & gun
+    #region itemBase & gun
 
     public List<ItemBase> itemBases;
     public GameObject itemBasePrefab;
@@ -374,13 +374,13 @@ public class GameManager : MonoBehaviour
         {
             isFindAlreadyPlayer = true;
             isFindAlreadyBase = true;
-            Vector2 tn;
-            tn.x = UnityEngine.Random.Range(5, 95);
-            tn.y = UnityEngine.Random.Range(5, 95);
+            Vector2 candidate;
+            candidate.x = UnityEngine.Random.Range(5, 95);
+            candidate.y = UnityEngine.Random.Range(5, 95);
             #region take care of players
             for (int i = allPlayers.Count - 1; i >= 0; i--)
             {
-                if ((allPlayers[i].Position - tn).sqrMagnitude < 36)
+                if ((allPlayers[i].Position - candidate).sqrMagnitude < 36)
                 {
                     isFindAlreadyPlayer = false;
                     break;
@@ -392,11 +392,11 @@ public class GameManager : MonoBehaviour
                 // Vector2.zero stands for "nothing found yet". It cannot clash with a real
                 // candidate, because every candidate is at least 5 on each axis.
                 if(returned == Vector2.zero)
-                    returned = tn;
+                    returned = candidate;
                 #region take care of Bases
                 for (int i = itemBases.Count - 1; i >= 0; i--)
                 {
-                    if ((itemBases[i].position - tn).sqrMagnitude < 9)
+                    if ((itemBases[i].position - candidate).sqrMagnitude < 9)
                     {
                         isFindAlreadyBase = false;
                         break;
@@ -404,7 +404,7 @@ public class GameManager : MonoBehaviour
                 }
                 #endregion
                 if (isFindAlreadyBase)
-                    return tn;
+                    return candidate;
             }
         }
         if(returned != Vector2.zero)
